@@ -1,0 +1,13 @@
+using UnityEngine;
+
+public class HomeView : MonoBehaviour
+{
+
+    public void OnJoinGameClicked()
+    {
+
+        NetworkManager.Instance.JoinRoom();
+
+    }
+
+}
