@@ -530,6 +530,7 @@ public class NetworkManager : Photon.PunBehaviour
         MyManager.Instance.AddAvatarIndexToCustomProperties(int.Parse(DataManager.Instance.ud.avatarIndex));
 
         MyManager.Instance.Name = DataManager.Instance.ud.playerName;
+        MyManager.Instance.TotalChips1 = float.Parse(GameManager.Instance.isPublicMatch ? DataManager.Instance.ud.blueChips : DataManager.Instance.ud.redChips);
         MyManager.Instance.SetPlayerInfo();
 
         UIManager.Instance.LoadingScreen.SetActive(false);

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SettingsScreen : MonoBehaviour {
+
+	public void SetSettingsOnAwake () {
+
+		SoundManager.Instance.bgMusic.Play ();
+
+	}
+
+}

@@ -1,0 +1,93 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test plays on a fresh scene built by the start's scene builder, on simulated time.</summary>
+public abstract class Table : IDisposable
+{
+    static PhotonServer server;
+    protected TableScene scene;
+
+    protected Table()
+    {
+        if (server == null)
+        {
+            server = new PhotonServer();
+            server.Start("127.0.0.1:0");
+            Environment.SetEnvironmentVariable("PHOTON_SERVER", "127.0.0.1:" + server.Port);
+        }
+        string database = Path.Combine(Path.GetTempPath(), "teenpatti-test-" + Guid.NewGuid() + ".json");
+        Environment.SetEnvironmentVariable("FIREBASE_DATABASE", database);
+    }
+
+    protected void Start(string user = "alice", bool isPrivate = false, int boot = 100, int seed = 1)
+    {
+        Engine.Reset();
+        UnityEngine.Random.InitState(seed);
+        scene = TableScene.Build(user, isPrivate, boot);
+        Engine.Start();
+        Run(0.1f);
+    }
+
+    protected static void Run(float seconds, float dt = 0.05f)
+    {
+        for (float time = 0; time < seconds; time += dt) Engine.Step(dt);
+    }
+
+    /// <summary>Runs frames until the condition holds; false when it has not within the given game time.</summary>
+    protected static bool RunUntil(Func<bool> condition, float seconds = 60, float dt = 0.05f)
+    {
+        for (float time = 0; time < seconds; time += dt)
+        {
+            if (condition()) return true;
+            Engine.Step(dt);
+        }
+        return condition();
+    }
+
+    protected string Do(string command)
+    {
+        string reply = scene.Do(command);
+        Run(0.1f);
+        return reply;
+    }
+
+    protected static string Screen { get { return Engine.Render(); } }
+
+    protected static Player Seat(int index) { return PlayersManager.Instance.allPlayers[index]; }
+
+    /// <summary>Gives a player a hand such as "9S 9H 5C" (J Q K A for 11 to 14), sorted as the deal sorts it.</summary>
+    protected static void Give(int player, string hand)
+    {
+        string[] cards = hand.Split(' ');
+        for (int i = 0; i < 3; i++)
+        {
+            string rank = cards[i].Substring(0, cards[i].Length - 1);
+            int weight = "JQKA".IndexOf(rank) >= 0 ? 11 + "JQKA".IndexOf(rank) : int.Parse(rank);
+            Seat(player).SetCardInHand(i, CardsManager.Instance.allCards.First(c => c.card_weight == weight && c.card_type[0] == cards[i][cards[i].Length - 1]));
+        }
+        Seat(player).SortCardsInAscendingOrder();
+    }
+
+    /// <summary>Takes a seat at a public table and runs until two bots have sat down and the first turn has begun.</summary>
+    protected void SitWithBots(int seat = 3)
+    {
+        Do("join");
+        Do("seat " + seat);
+        Assert.True(RunUntil(() => GameManager.Instance.image_turnCountdowns.Any(c => c.gameObject.activeInHierarchy)));
+    }
+
+    public void Dispose()
+    {
+        if (PhotonNetwork.room != null)
+        {
+            PhotonNetwork.LeaveRoom(false);
+            Engine.Step(0);
+        }
+        Assert.Equal(0, Engine.ExceptionsLogged);
+    }
+}
