@@ -81,6 +81,21 @@ public abstract class Table : IDisposable
         Assert.True(RunUntil(() => GameManager.Instance.image_turnCountdowns.Any(c => c.gameObject.activeInHierarchy)));
     }
 
+    protected static bool MyTurn() { return MyManager.Instance.isMyTurn() && UIManager.Instance.GameView.GameControlsView.gameObject.activeInHierarchy; }
+
+    /// <summary>Sees and plays chaal on each of my turns, round after round, until ready() holds on my turn.</summary>
+    protected bool PlayUntil(Func<bool> ready)
+    {
+        for (int turns = 0; turns < 60; turns++)
+        {
+            if (!RunUntil(MyTurn, 120)) return false;
+            if (ready()) return true;
+            if (Seat(MyManager.Instance.turnIndex).isBlind) Do("see");
+            Do("chaal");
+        }
+        return false;
+    }
+
     public void Dispose()
     {
         if (PhotonNetwork.room != null)
