@@ -901,7 +901,7 @@ public class NetworkManager : Photon.PunBehaviour
                 }
                 GameManager.Instance.EmptyChipsInAllPots();
 
-                if(PlayersManager.Instance.PlayersNotPacked() == 1)
+                if(PlayersManager.Instance.PlayersNotPacked() == 1 && GameManager.Instance.isRoundStarted)
                 {
                     if (PhotonNetwork.room != null)
                     {

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -94,6 +95,72 @@ public abstract class Table : IDisposable
             Do("chaal");
         }
         return false;
+    }
+
+    /// <summary>Runs frames at the pace of real time (another player's process shares the table) until the condition holds.</summary>
+    protected static bool RunRealTime(Func<bool> condition, float seconds = 60)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        double last = 0;
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            if (condition()) return true;
+            PhotonNetwork.WaitForIncoming(20);
+            double now = clock.Elapsed.TotalSeconds;
+            Engine.Step((float)(now - last));
+            last = now;
+        }
+        return condition();
+    }
+
+    /// <summary>A second player: the start run as its own process, driven by typed commands.</summary>
+    protected sealed class OtherPlayer : IDisposable
+    {
+        readonly Process process;
+        readonly StringWriter output = new StringWriter();
+
+        public OtherPlayer(string arguments)
+        {
+            ProcessStartInfo start = new ProcessStartInfo("dotnet", typeof(TableScene).Assembly.Location + " " + arguments) { RedirectStandardInput = true, RedirectStandardOutput = true };
+            process = Process.Start(start);
+            process.OutputDataReceived += (sender, line) => { lock (output) output.WriteLine(line.Data); };
+            process.BeginOutputReadLine();
+        }
+
+        public void Send(string command)
+        {
+            lock (output) output.GetStringBuilder().Clear();
+            process.StandardInput.WriteLine(command);
+        }
+
+        public string Output { get { lock (output) return output.ToString(); } }
+
+        public bool Saw(string text)
+        {
+            lock (output) return output.ToString().Contains(text);
+        }
+
+        /// <summary>Asks for the screen, again each second, until it shows the text.</summary>
+        public bool Shows(string text)
+        {
+            for (int tries = 0; tries < 10; tries++)
+            {
+                Send("look");
+                if (RunRealTime(() => Saw(text), 1)) return true;
+            }
+            return false;
+        }
+
+        public void Kill()
+        {
+            process.Kill();
+            process.WaitForExit();
+        }
+
+        public void Dispose()
+        {
+            if (!process.HasExited) Kill();
+        }
     }
 
     public void Dispose()
