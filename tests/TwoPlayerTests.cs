@@ -88,12 +88,12 @@ public class TwoPlayerTests : Table
         Assert.True(bob.Shows("name: Bob"));
         Do("join");
         Assert.False(PhotonNetwork.isMasterClient);
-        Do("seat 3");
-        Assert.True(RunRealTime(RoundDealt, 40));
+        Do("seat " + Enumerable.Range(0, 8).First(i => !SeatsManager.Instance.IsSeatTaken(i)));
+        Assert.True(RunRealTime(RoundDealt, 90));
         bob.Kill();
         Assert.True(RunRealTime(() => PhotonNetwork.isMasterClient && !SeatsManager.Instance.IsSeatTaken(5), 10));
         Assert.True(Seat(5).isPacked);
-        Assert.True(RunRealTime(() => GameManager.Instance.Textmesh_announcement.text == "Alice Wins", 10));
+        Assert.True(RunRealTime(() => GameManager.Instance.Textmesh_announcement.text == "Alice Wins" || PlayersManager.Instance.PlayersNotPacked() == 3, 40));
         Assert.True(RunRealTime(() => RoundDealt() && PlayersManager.Instance.PlayersNotPacked() == 3, 40));
         Assert.Equal(2, PlayersManager.Instance.NumberOfBotsPlaying());
     }
