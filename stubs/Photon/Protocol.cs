@@ -59,9 +59,6 @@ namespace PhotonStandIn
                 case float f: writer.Write((byte)2); writer.Write(f); break;
                 case bool b: writer.Write((byte)3); writer.Write(b); break;
                 case string s: writer.Write((byte)4); writer.Write(s); break;
-                case double d: writer.Write((byte)5); writer.Write(d); break;
-                case byte b: writer.Write((byte)6); writer.Write(b); break;
-                case long l: writer.Write((byte)7); writer.Write(l); break;
                 case Hashtable table:
                     writer.Write((byte)8);
                     writer.Write(table.Count);
@@ -88,9 +85,6 @@ namespace PhotonStandIn
                 case 2: return reader.ReadSingle();
                 case 3: return reader.ReadBoolean();
                 case 4: return reader.ReadString();
-                case 5: return reader.ReadDouble();
-                case 6: return reader.ReadByte();
-                case 7: return reader.ReadInt64();
                 case 8:
                     Hashtable table = new Hashtable();
                     int count = reader.ReadInt32();
