@@ -13,14 +13,14 @@ public static class Program
 {
     public static void Main(string[] args)
     {
-        if (args.Length == 0)
+        bool isPrivate = Array.IndexOf(args, "--private") >= 0;
+        int bootIndex = Array.IndexOf(args, "--boot");
+        int boot = 100;
+        if (args.Length == 0 || bootIndex >= 0 && (bootIndex + 1 == args.Length || !int.TryParse(args[bootIndex + 1], out boot)))
         {
             Console.WriteLine("usage: host USER [--private] [--boot N]");
             return;
         }
-        bool isPrivate = Array.IndexOf(args, "--private") >= 0;
-        int bootIndex = Array.IndexOf(args, "--boot");
-        int boot = bootIndex >= 0 ? int.Parse(args[bootIndex + 1]) : 100;
 
         TableScene scene = TableScene.Build(args[0], isPrivate, boot);
         Engine.Start();

@@ -221,7 +221,8 @@ public class TableScene
         if (words[0] == "amount" && words.Length == 2)
         {
             if (!slider_amount.gameObject.activeInHierarchy) return "refused: the amount slider is not shown";
-            slider_amount.value = float.Parse(words[1]);
+            if (!float.TryParse(words[1], out float amount)) return "refused: the amount is not a number";
+            slider_amount.value = amount;
             return "ok";
         }
         string name = words[0] == "code" ? "code" : command.Trim();

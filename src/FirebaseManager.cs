@@ -26,7 +26,10 @@ public class FirebaseManager : MonoBehaviour {
 
 		reference.Child ("users").Child (userId).GetValueAsync ().ContinueWith (task => {
 
-			loadedUserData = task.Result.Value as Dictionary<string, object>;
+			if (task.IsFaulted || task.IsCanceled)
+				Debug.Log ("Loading the user data failed: " + task.Exception);
+			else
+				loadedUserData = task.Result.Value as Dictionary<string, object>;
 
 		}, TaskContinuationOptions.ExecuteSynchronously);
 

@@ -375,7 +375,7 @@ public class GameManager : MonoBehaviour
             {
                 NetworkManager.Instance.photonView.RPC("Chaal", PhotonTargets.AllViaServer, baseChaalValue, false);
             }
-            PlayersManager.Instance.allPlayers[currentTurnIndex].ChangeBotMoney(chaalValue);
+            PlayersManager.Instance.allPlayers[currentTurnIndex].ChangeBotMoney(System.Math.Min(chaalValue, PlayersManager.Instance.allPlayers[currentTurnIndex].GetBotMoney()));
             NetworkManager.Instance.photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, currentTurnIndex, PlayersManager.Instance.allPlayers[currentTurnIndex].GetBotMoney());
 
         }

@@ -197,7 +197,6 @@ public class NetworkManager : Photon.PunBehaviour
         "Nandita",
         "Naouman",
         "Neela",
-        "",
         "Neelam",
         "Neha",
         "Nidrâ",
@@ -667,7 +666,7 @@ public class NetworkManager : Photon.PunBehaviour
     }
 
     [PunRPC]
-    public void FillBotSeat(int indexToBeFilled1, int indexToBeFilled2)
+    public void FillBotSeat(int indexToBeFilled1, int indexToBeFilled2, string botName1, string botName2)
     {
         SeatsManager.Instance.ActivateSeat(indexToBeFilled1);
         SeatsManager.Instance.ActivateSeat(indexToBeFilled2);
@@ -675,14 +674,17 @@ public class NetworkManager : Photon.PunBehaviour
         PlayersManager.Instance.allPlayers[indexToBeFilled1].isBot = true;
         PlayersManager.Instance.allPlayers[indexToBeFilled2].isBot = true;
 
-        PlayersManager.Instance.allPlayers[indexToBeFilled1].info.SetPlayerNameText(botnames[UnityEngine.Random.Range(0, botnames.Length)]);
-        PlayersManager.Instance.allPlayers[indexToBeFilled2].info.SetPlayerNameText(botnames[UnityEngine.Random.Range(0, botnames.Length)]);
+        PlayersManager.Instance.allPlayers[indexToBeFilled1].info.SetPlayerNameText(botName1);
+        PlayersManager.Instance.allPlayers[indexToBeFilled2].info.SetPlayerNameText(botName2);
 
         PlayersManager.Instance.allPlayers[indexToBeFilled1].SetBotMoney(UnityEngine.Random.Range(GameManager.Instance.bootAmount * 10000, GameManager.Instance.bootAmount * 20000));
         PlayersManager.Instance.allPlayers[indexToBeFilled2].SetBotMoney(UnityEngine.Random.Range(GameManager.Instance.bootAmount * 10000, GameManager.Instance.bootAmount * 20000));
 
-        photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, indexToBeFilled1, PlayersManager.Instance.allPlayers[indexToBeFilled1].GetBotMoney());
-        photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, indexToBeFilled2, PlayersManager.Instance.allPlayers[indexToBeFilled2].GetBotMoney());
+        if (PhotonNetwork.isMasterClient)
+        {
+            photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, indexToBeFilled1, PlayersManager.Instance.allPlayers[indexToBeFilled1].GetBotMoney());
+            photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, indexToBeFilled2, PlayersManager.Instance.allPlayers[indexToBeFilled2].GetBotMoney());
+        }
 
         PlayersManager.Instance.ActivateBot(indexToBeFilled1);
         PlayersManager.Instance.ActivateBot(indexToBeFilled2);
@@ -766,7 +768,7 @@ public class NetworkManager : Photon.PunBehaviour
             }
         }
 
-        Instance.photonView.RPC("FillBotSeat", PhotonTargets.AllBufferedViaServer, seat1Index, seat2Index);
+        Instance.photonView.RPC("FillBotSeat", PhotonTargets.AllBufferedViaServer, seat1Index, seat2Index, botnames[UnityEngine.Random.Range(0, botnames.Length)], botnames[UnityEngine.Random.Range(0, botnames.Length)]);
     }
 
     [PunRPC]
@@ -780,6 +782,7 @@ public class NetworkManager : Photon.PunBehaviour
     public void UpdateTotalChipsOfBot(int playerIndex, float value)
     {
         float chips = value;
+        PlayersManager.Instance.allPlayers[playerIndex].SetBotMoney((int)chips);
         PlayersManager.Instance.allPlayers[playerIndex].info.SetPlayerChipsText(chips);
     }
 

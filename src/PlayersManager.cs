@@ -467,7 +467,7 @@ public class PlayersManager : MonoBehaviour
 		{
 			if (allPlayers[playerIndex].cardsInHand[0].card_type == allPlayers[playerIndex].cardsInHand[2].card_type)
 			{
-				if (allPlayers[playerIndex].cardsInHand[0].card_weight == 2 || allPlayers[playerIndex].cardsInHand[2].card_weight == 3)
+				if (allPlayers[playerIndex].cardsInHand[0].card_weight == 2 || allPlayers[playerIndex].cardsInHand[0].card_weight == 3)
 				{
 					if (allPlayers[playerIndex].cardsInHand[2].card_weight == 14)
 					{
@@ -577,26 +577,23 @@ public class PlayersManager : MonoBehaviour
 		}
 		else if (isCard1Joker)
 		{
-			if (allPlayers[playerIndex].cardsInHand[0].card_type == allPlayers[playerIndex].cardsInHand[2].card_type)
+			if (allPlayers[playerIndex].cardsInHand[0].card_weight == 2 || allPlayers[playerIndex].cardsInHand[0].card_weight == 3) 
 			{
-				if (allPlayers[playerIndex].cardsInHand[0].card_weight == 2 || allPlayers[playerIndex].cardsInHand[2].card_weight == 3) 
+				if (allPlayers[playerIndex].cardsInHand[2].card_weight == 14)
 				{
-					if (allPlayers[playerIndex].cardsInHand[2].card_weight == 14)
-					{
-						card0_weight = 2; card1_weight = 3; card2_weight = 14;
-						return true;
-					}
-				}
-				if (allPlayers[playerIndex].cardsInHand[0].card_weight == 12 && allPlayers[playerIndex].cardsInHand[2].card_weight == 14)
-				{
-					card0_weight = 12; card1_weight = 13; card2_weight = 14;
+					card0_weight = 2; card1_weight = 3; card2_weight = 14;
 					return true;
 				}
-				if (allPlayers[playerIndex].cardsInHand[2].card_weight - allPlayers[playerIndex].cardsInHand[0].card_weight == 2)
-				{
-					card0_weight = allPlayers[playerIndex].cardsInHand[0].card_weight; card1_weight = allPlayers[playerIndex].cardsInHand[0].card_weight + 1; card2_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
-					return true;
-				}
+			}
+			if (allPlayers[playerIndex].cardsInHand[0].card_weight == 12 && allPlayers[playerIndex].cardsInHand[2].card_weight == 14)
+			{
+				card0_weight = 12; card1_weight = 13; card2_weight = 14;
+				return true;
+			}
+			if (allPlayers[playerIndex].cardsInHand[2].card_weight - allPlayers[playerIndex].cardsInHand[0].card_weight == 2)
+			{
+				card0_weight = allPlayers[playerIndex].cardsInHand[0].card_weight; card1_weight = allPlayers[playerIndex].cardsInHand[0].card_weight + 1; card2_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
+				return true;
 			}
 		}
 		else if (isCard2Joker)
@@ -731,9 +728,9 @@ public class PlayersManager : MonoBehaviour
 	{
 		if(isCard0Joker) 
 		{
-			card0_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
-			card1_weight = allPlayers[playerIndex].cardsInHand[1].card_weight;
-			card2_weight = allPlayers[playerIndex].cardsInHand[1].card_weight;
+			card0_weight = allPlayers[playerIndex].cardsInHand[1].card_weight;
+			card1_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
+			card2_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
 			return true;
 		}
 		else if(isCard1Joker)

@@ -27,6 +27,9 @@ public class HandRankingTests : Table
         Assert.Equal(Weight("QH KH AH"), Weight("2C KH AH"));
         Assert.Equal(Weight("8S 9H 10D"), Weight("2C 8S 9H"));
         Assert.Equal(Weight("5D 9D AD"), Weight("2C 5D 9D"));
-        Assert.Equal(Weight("5S 5H 9D"), Weight("2C 5S 9H"));
+        Assert.Equal(Weight("5S 9H 9D"), Weight("2C 5S 9H"));
+        PlayersManager.Instance.jokerWeights = new[] { 9, 0, 0 };
+        Assert.Equal(Weight("AS 2H 3D"), Weight("3S 9H AD"));
+        Assert.Equal(Weight("AH 2H 3H"), Weight("3H 9D AH"));
     }
 }

@@ -44,6 +44,7 @@ public class MenuTests : Table
     {
         Start();
         Do("tokens");
+        Assert.StartsWith("refused", scene.Do("amount lots"));
         Do("amount 250");
         Assert.Contains("requestAmount: 250", Screen);
         Do("request");

@@ -72,5 +72,14 @@ public class RoundTests : Table
         string move = Seat(bot).info.text_previousMove.text;
         Assert.True(move == "Packed" || move == "Show" || int.Parse(move) > 0, move);
         if (move != "Packed") Assert.Equal((int.Parse(chips) - GameManager.Instance.chaalValue).ToString(), Seat(bot).info.text_playerChips.text);
+
+        int poorBot = Enumerable.Range(0, 8).First(i => Seat(i).isBot && i != bot);
+        Seat(poorBot).SetBotMoney(GameManager.Instance.chaalValue / 2);
+        Assert.True(RunUntil(() => GameManager.Instance.currentTurnIndex == poorBot || MyTurn()));
+        if (MyTurn()) Do("blind");
+        Assert.True(RunUntil(() => GameManager.Instance.currentTurnIndex == poorBot));
+        Run(2.5f);
+        Assert.True(Seat(poorBot).isAllIn);
+        Assert.Equal("0", Seat(poorBot).info.text_playerChips.text);
     }
 }

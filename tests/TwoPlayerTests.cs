@@ -105,10 +105,14 @@ public class TwoPlayerTests : Table
         Do("join");
         Do("seat 3");
         using OtherPlayer bob = new OtherPlayer("bob");
-        Assert.True(RunRealTime(RoundDealt, 40));
+        Assert.True(RunRealTime(MyTurn, 60));
         int seat = Enumerable.Range(0, 8).First(i => !SeatsManager.Instance.IsSeatTaken(i));
         bob.Send("join");
         Assert.True(bob.Shows("seat " + seat + ": [button]"));
+        int[] bots = Enumerable.Range(0, 8).Where(i => Seat(i).isBot).ToArray();
+        Assert.All(bots, i => Assert.True(bob.Shows("name: " + Seat(i).info.GetPlayerName())));
+        Assert.All(bots, i => Assert.Equal(Seat(i).GetBotMoney().ToString(), Seat(i).info.text_playerChips.text));
+        Do("blind");
         bob.Send("seat " + seat);
         Assert.True(RunRealTime(() => Seat(seat).info.GetPlayerName() == "Bob", 20));
         Assert.True(Seat(seat).isPacked);
