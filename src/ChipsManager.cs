@@ -26,7 +26,7 @@ public class ChipsManager : MonoBehaviour {
 
 	}
 
-	public void ResetChipPostions () {
+	public void ResetChipPositions () {
 
 		StopAllCoroutines ();
 

@@ -215,7 +215,7 @@ public class GameManager : MonoBehaviour
     {
         particleSystem_winnerEffects.Stop();
     }
-    public void SetTotatChipsInAllPots()
+    public void SetTotalChipsInAllPots()
     {
         totalChipsInAllPot = 0;
         for (int i = 0; i < allPotsChips.Length; i++)
@@ -274,7 +274,7 @@ public class GameManager : MonoBehaviour
 
         if (PhotonNetwork.isMasterClient)
         {
-            if (SeatsManager.Instance.GetNumberOfSeatsTakeNotBot() >= 2)
+            if (SeatsManager.Instance.GetNumberOfSeatsTakenNotBot() >= 2)
             {
                 for (int i = 0; i < 8; i++)
                 {
@@ -510,7 +510,7 @@ public class GameManager : MonoBehaviour
 
         for (int i = 0; i < SeatsManager.Instance.AllSeats.Length; i++)
         {
-            PlayersManager.Instance.allPlayers[i].info.SetPreviosMoveText("-");
+            PlayersManager.Instance.allPlayers[i].info.SetPreviousMoveText("-");
             PlayersManager.Instance.allPlayers[i].info.SetBlindStatusText("Blind");
         }
 

@@ -55,7 +55,7 @@ public class GameView : MonoBehaviour
 
 		print ("1");
 
-		ChipsManager.Instance.ResetChipPostions ();
+		ChipsManager.Instance.ResetChipPositions ();
 		CardsManager.Instance.ResetDeck ();
 
 		for (int i = 0; i < 8; i++) {

@@ -715,7 +715,7 @@ public class NetworkManager : Photon.PunBehaviour
         {
             SeatsManager.Instance.AllSeats[emptiedSeatIndex].isTaken = false;
             SeatsManager.Instance.AllSeats[emptiedSeatIndex].gameObject.SetActive(true);
-            StartCoroutine(WaitAnDeactivatePlayer(emptiedSeatIndex));
+            StartCoroutine(WaitAndDeactivatePlayer(emptiedSeatIndex));
             PlayersManager.Instance.allPlayers[emptiedSeatIndex].isBot = false;
 
             if (!PlayersManager.Instance.allPlayers[emptiedSeatIndex].isPacked)
@@ -731,7 +731,7 @@ public class NetworkManager : Photon.PunBehaviour
         }
     }
 
-    IEnumerator WaitAnDeactivatePlayer(int emptiedSeatIndex)
+    IEnumerator WaitAndDeactivatePlayer(int emptiedSeatIndex)
     {
         yield return new WaitForSeconds(2f);
         PlayersManager.Instance.allPlayers[emptiedSeatIndex].gameObject.SetActive(false);
@@ -861,7 +861,7 @@ public class NetworkManager : Photon.PunBehaviour
             GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[packedPlayerIndex].info.GetPlayerName() + " Packed");
             Invoke("HideAnnouncement", 1.5f);
 
-            PlayersManager.Instance.allPlayers[packedPlayerIndex].info.SetPreviosMoveText("Packed");
+            PlayersManager.Instance.allPlayers[packedPlayerIndex].info.SetPreviousMoveText("Packed");
             PlayersManager.Instance.PackPlayer(packedPlayerIndex);
             CardsManager.Instance.MoveAllCardsOfPlayerBackToDeck(packedPlayerIndex);
 
@@ -869,7 +869,7 @@ public class NetworkManager : Photon.PunBehaviour
             {
                 PlayersManager.Instance.CalculateWeightOfAllNonPackedPlayers();
 
-                GameManager.Instance.SetTotatChipsInAllPots();
+                GameManager.Instance.SetTotalChipsInAllPots();
 
                 CardsManager.Instance.MoveAllCardsOfPlayerBackToDeck(PlayersManager.Instance.GetLastPlayerIndex());
 
@@ -943,30 +943,30 @@ public class NetworkManager : Photon.PunBehaviour
     }
 
     [PunRPC]
-    public void SideShow(int sideShowSenderIndex, int sideShowRecieverIndex, int allInStatus)
+    public void SideShow(int sideShowSenderIndex, int sideShowReceiverIndex, int allInStatus)
     {
         GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[sideShowSenderIndex].info.GetPlayerName() + " asked for Side Show");
         PlayersManager.Instance.list_playersInvolvedInSideShow.Add(PlayersManager.Instance.allPlayers[sideShowSenderIndex]);
-        PlayersManager.Instance.list_playersInvolvedInSideShow.Add(PlayersManager.Instance.allPlayers[sideShowRecieverIndex]);
+        PlayersManager.Instance.list_playersInvolvedInSideShow.Add(PlayersManager.Instance.allPlayers[sideShowReceiverIndex]);
 
         if (allInStatus == 1)
         {
             PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].isAllIn = true;
         }
 
-        PlayersManager.Instance.allPlayers[sideShowSenderIndex].info.SetPreviosMoveText("Side Show");
+        PlayersManager.Instance.allPlayers[sideShowSenderIndex].info.SetPreviousMoveText("Side Show");
 
         ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, GameManager.Instance.chaalValue);
 
         PlayersManager.Instance.SetWeightInHand(sideShowSenderIndex);
-        PlayersManager.Instance.SetWeightInHand(sideShowRecieverIndex);
-        if (PlayersManager.Instance.allPlayers[sideShowSenderIndex].weightInHand > PlayersManager.Instance.allPlayers[sideShowRecieverIndex].weightInHand)
+        PlayersManager.Instance.SetWeightInHand(sideShowReceiverIndex);
+        if (PlayersManager.Instance.allPlayers[sideShowSenderIndex].weightInHand > PlayersManager.Instance.allPlayers[sideShowReceiverIndex].weightInHand)
         {
-            StartCoroutine(WaitAndPackSideShowLoser(sideShowSenderIndex, sideShowRecieverIndex));
+            StartCoroutine(WaitAndPackSideShowLoser(sideShowSenderIndex, sideShowReceiverIndex));
         }
         else
         {
-            StartCoroutine(WaitAndPackSideShowLoser(sideShowRecieverIndex, sideShowSenderIndex));
+            StartCoroutine(WaitAndPackSideShowLoser(sideShowReceiverIndex, sideShowSenderIndex));
         }
     }
 
@@ -985,7 +985,7 @@ public class NetworkManager : Photon.PunBehaviour
         {
             GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.GetPlayerName() + " asked for Show");
 
-            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviosMoveText("Show");
+            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviousMoveText("Show");
 
             ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, GameManager.Instance.chaalValue);
 
@@ -993,11 +993,11 @@ public class NetworkManager : Photon.PunBehaviour
 
             PlayersManager.Instance.DisplayCardsOfAllNonPackedPlayers();
 
-            PlayersManager.Instance.DisplayCardsOfAllSideShowInvolvedPLayers();
+            PlayersManager.Instance.DisplayCardsOfAllSideShowInvolvedPlayers();
 
             CardsManager.Instance.MoveCardsOfAllPlayersBackToDeck();
 
-            GameManager.Instance.SetTotatChipsInAllPots();
+            GameManager.Instance.SetTotalChipsInAllPots();
 
             for (int i = 0; i < PlayersManager.Instance.list_descendingOrderOfWeightInHand.Count; i++)
             {
@@ -1058,7 +1058,7 @@ public class NetworkManager : Photon.PunBehaviour
 
             GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.GetPlayerName() + " played Blind");
 
-            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviosMoveText(blindPlayedValue + "");
+            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviousMoveText(blindPlayedValue + "");
 
             ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, blindPlayedValue);
 
@@ -1080,7 +1080,7 @@ public class NetworkManager : Photon.PunBehaviour
             GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.GetPlayerName() + " played Blind");
             GameManager.Instance.AddChipsInPot(GameManager.Instance.currentPotIndex, blindPlayedValue);
 
-            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviosMoveText(blindPlayedValue + "");
+            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviousMoveText(blindPlayedValue + "");
 
             ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, blindPlayedValue);
 
@@ -1167,7 +1167,7 @@ public class NetworkManager : Photon.PunBehaviour
 
             GameManager.Instance.AddChipsInPot(GameManager.Instance.currentPotIndex, chaalPlayedValue);
 
-            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviosMoveText(chaalPlayedValue + "");
+            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviousMoveText(chaalPlayedValue + "");
 
             ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, chaalPlayedValue);
 
@@ -1252,7 +1252,7 @@ public class NetworkManager : Photon.PunBehaviour
         {
             GameManager.Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.GetPlayerName() + " played Chaal");
 
-            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviosMoveText(chaalPlayedValue + "");
+            PlayersManager.Instance.allPlayers[GameManager.Instance.currentTurnIndex].info.SetPreviousMoveText(chaalPlayedValue + "");
 
             ChipsManager.Instance.SendChipFromPlayerToPot(GameManager.Instance.currentTurnIndex, chaalPlayedValue);
 

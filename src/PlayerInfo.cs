@@ -35,7 +35,7 @@ public class PlayerInfo : MonoBehaviour {
 
 	}
 
-	public void SetPreviosMoveText (string move) {
+	public void SetPreviousMoveText (string move) {
 
 		text_previousMove.text = move;
 

@@ -80,7 +80,7 @@ public class PlayersManager : MonoBehaviour
 		}
 	}
 
-	public void DisplayCardsOfAllSideShowInvolvedPLayers()
+	public void DisplayCardsOfAllSideShowInvolvedPlayers()
 	{
 		for (int i = 0; i < list_playersInvolvedInSideShow.Count; i++)
 		{
@@ -197,7 +197,7 @@ public class PlayersManager : MonoBehaviour
 		}
 
 		UnPackPlayersPlayingThisRound();
-        ActiveMyPlayer();
+        ActivateMyPlayer();
 	}
 
 	public void UnPackPlayersPlayingThisRound()
@@ -211,7 +211,7 @@ public class PlayersManager : MonoBehaviour
 		}
 	}
 
-    public void ActiveMyPlayer()
+    public void ActivateMyPlayer()
     {
         Debug.Log("Activate my plaayer : " + MyManager.Instance.turnIndex);
         for (int i = 0; i < SeatsManager.Instance.AllSeats.Length; i++)
@@ -750,10 +750,10 @@ public class PlayersManager : MonoBehaviour
 		return false;
 	}
 
-    private float CalculateHandWeight(int card1_weight, int card2_weight, int card3_weight, float multipicationFactor)
+    private float CalculateHandWeight(int card1_weight, int card2_weight, int card3_weight, float multiplicationFactor)
     {
         float handWeight = 0;
-		handWeight = (card3_weight * multipicationFactor) + (card2_weight * 14) + card1_weight;
+		handWeight = (card3_weight * multiplicationFactor) + (card2_weight * 14) + card1_weight;
         return handWeight;
     }
 }

@@ -62,7 +62,7 @@ public class SeatsManager : MonoBehaviour
 		return AllSeats[seatIndex].isTaken;
 	}
 
-	public int GetLastSeatTake()
+	public int GetLastSeatTaken()
 	{
 		int seatIndex = 0;
 		for(int i=7; i>=0; i--)
@@ -89,7 +89,7 @@ public class SeatsManager : MonoBehaviour
 		return numberOfSeatTaken;
 	}
 
-	public int GetNumberOfSeatsTakeNotBot()
+	public int GetNumberOfSeatsTakenNotBot()
 	{
 		int numberOfSeatsNotBot = 0;
 		for(int i=0; i<AllSeats.Length; i++)
