@@ -11,7 +11,7 @@ public class NetworkManager : Photon.PunBehaviour
 
     public string matchType;
     public string bootValue;
-    string alphaNumericValues = "0123456789";
+    string numericValues = "0123456789";
     bool isCreateNewPot;
     public string roomName = string.Empty;
     public string[] botnames = new string[]{
@@ -470,7 +470,7 @@ public class NetworkManager : Photon.PunBehaviour
         char[] stringChars = new char[8];
         for (int i = 0; i < stringChars.Length; i++)
         {
-            stringChars[i] = alphaNumericValues[UnityEngine.Random.Range(0, alphaNumericValues.Length)];
+            stringChars[i] = numericValues[UnityEngine.Random.Range(0, numericValues.Length)];
         }
         roomName = new string(stringChars);
 
@@ -497,7 +497,7 @@ public class NetworkManager : Photon.PunBehaviour
         char[] stringChars = new char[20];
         for (int i = 0; i < stringChars.Length; i++)
         {
-            stringChars[i] = alphaNumericValues[UnityEngine.Random.Range(0, alphaNumericValues.Length)];
+            stringChars[i] = numericValues[UnityEngine.Random.Range(0, numericValues.Length)];
         }
         roomName = new string(stringChars);
 
@@ -926,9 +926,9 @@ public class NetworkManager : Photon.PunBehaviour
     }
 
     [PunRPC]
-    public void SetNumberOfPotsCreated(int numOfRoundsPlayed)
+    public void SetNumberOfPotsCreated(int numOfPotsCreated)
     {
-        GameManager.Instance.NumOfPotsCreated = numOfRoundsPlayed;
+        GameManager.Instance.NumOfPotsCreated = numOfPotsCreated;
     }
 
     [PunRPC]

@@ -118,15 +118,15 @@ public class PlayersManager : MonoBehaviour
 
 	public int TotalPlayerNotBlind()
 	{
-		int totalPlayerBlindTemp = 0;
+		int totalPlayersNotBlind = 0;
 		for (int i = 0; i < allPlayers.Length; i++)
 		{
 			if (!allPlayers[i].isBlind)
 			{
-				totalPlayerBlindTemp++;
+				totalPlayersNotBlind++;
 			}
 		}
-		return totalPlayerBlindTemp;
+		return totalPlayersNotBlind;
 	}
 
 	public bool HasAllNonPackedPlayerSeenCards()
@@ -145,16 +145,16 @@ public class PlayersManager : MonoBehaviour
 
 	public int PlayersNotPacked()
 	{
-		int notPackedBy = 0;
+		int totalPlayersNotPacked = 0;
 		for (int i = 0; i < allPlayers.Length; i++)
 		{
 			if (!allPlayers[i].isPacked)
 			{
-				notPackedBy++;
+				totalPlayersNotPacked++;
 			}
 		}
 
-		return notPackedBy;
+		return totalPlayersNotPacked;
 	}
 
 	public int GetLastPlayerIndex()
@@ -750,10 +750,8 @@ public class PlayersManager : MonoBehaviour
 		return false;
 	}
 
-    private float CalculateHandWeight(int card1_weight, int card2_weight, int card3_weight, float multiplicationFactor)
+    private float CalculateHandWeight(int lowCardWeight, int middleCardWeight, int highCardWeight, float multiplicationFactor)
     {
-        float handWeight = 0;
-		handWeight = (card3_weight * multiplicationFactor) + (card2_weight * 14) + card1_weight;
-        return handWeight;
+        return (highCardWeight * multiplicationFactor) + (middleCardWeight * 14) + lowCardWeight;
     }
 }
