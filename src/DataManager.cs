@@ -84,24 +84,24 @@ public class DataManager : MonoBehaviour {
 
 	public void CalculateSpinTime(){
 
-		double temp = System.Double.Parse(ud.lastLoginTime) - System.Double.Parse(ud.lastSpinTime);
+		double timeSinceLastSpin = System.Double.Parse(ud.lastLoginTime) - System.Double.Parse(ud.lastSpinTime);
 
-		temp /= 1000;
+		timeSinceLastSpin /= 1000;
 
-		Debug.Log ("spin time temp : " + temp);
+		Debug.Log ("spin time temp : " + timeSinceLastSpin);
 
-		if (temp > 86400) {
+		if (timeSinceLastSpin > 86400) {
 			
 			spinTimeLeft = 0;
 
-			Debug.Log ("spin time temp 1: " + temp);
+			Debug.Log ("spin time temp 1: " + timeSinceLastSpin);
 
 
 		} else {
 
-			spinTimeLeft = 86400 - temp;
+			spinTimeLeft = 86400 - timeSinceLastSpin;
 
-			Debug.Log ("spin time temp 2: " + temp);
+			Debug.Log ("spin time temp 2: " + timeSinceLastSpin);
 
 
 		}

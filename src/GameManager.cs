@@ -180,8 +180,7 @@ public class GameManager : MonoBehaviour
     }
     public void SetTextMesh_chipsInPot(int potIndex)
     {
-        string chipsInCurPotText = allPotsChips[potIndex].ToString();
-        textMesh_chipsInPot[potIndex].text = chipsInCurPotText;
+        textMesh_chipsInPot[potIndex].text = allPotsChips[potIndex].ToString();
     }
     public void ResetAllPots()
     {
@@ -195,7 +194,7 @@ public class GameManager : MonoBehaviour
     {
         allPotsChips[potIndex] = 0;
         SetTextMesh_chipsInPot(potIndex);
-        transform_allPots[potIndex].transform.localPosition = Vector3.zero;
+        transform_allPots[potIndex].localPosition = Vector3.zero;
         transform_allPots[potIndex].gameObject.SetActive(false);
     }
     public void ActivatePot(int potIndex)
@@ -270,7 +269,7 @@ public class GameManager : MonoBehaviour
 
 
         isRoundStarted = false;
-        Instance.ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[winnerIndex].info.GetPlayerName() + " Wins");
+        ShowDealerAnnouncement(PlayersManager.Instance.allPlayers[winnerIndex].info.GetPlayerName() + " Wins");
 
         if (PhotonNetwork.isMasterClient)
         {
@@ -342,7 +341,7 @@ public class GameManager : MonoBehaviour
         if (PlayersManager.Instance.allPlayers[currentTurnIndex].isBlind)
         {
             PlayersManager.Instance.allPlayers[currentTurnIndex].isBlind = false;
-            NetworkManager.Instance.photonView.RPC("SeeCards", PhotonTargets.AllViaServer, new object[] { currentTurnIndex, Instance.currentTurnIndex });
+            NetworkManager.Instance.photonView.RPC("SeeCards", PhotonTargets.AllViaServer, currentTurnIndex, currentTurnIndex);
         }
 
         int r = UnityEngine.Random.Range(0, 100);
@@ -355,7 +354,7 @@ public class GameManager : MonoBehaviour
         {
             if (PlayersManager.Instance.PlayersNotPacked() == 2)
             {
-                NetworkManager.Instance.photonView.RPC("SetChipsInPot", PhotonTargets.AllBufferedViaServer, currentPotIndex, Instance.chaalValue);
+                NetworkManager.Instance.photonView.RPC("SetChipsInPot", PhotonTargets.AllBufferedViaServer, currentPotIndex, chaalValue);
                 NetworkManager.Instance.photonView.RPC("Show", PhotonTargets.AllViaServer);
                 PlayersManager.Instance.allPlayers[currentTurnIndex].ChangeBotMoney(chaalValue);
                 NetworkManager.Instance.photonView.RPC("UpdateTotalChipsOfBot", PhotonTargets.AllViaServer, currentTurnIndex, PlayersManager.Instance.allPlayers[currentTurnIndex].GetBotMoney());
@@ -526,7 +525,7 @@ public class GameManager : MonoBehaviour
         PlayersManager.Instance.list_playersInvolvedInSideShow.Clear();
         yield return new WaitForSeconds(4f);
 
-        if (MyManager.Instance.TotalChips1 <= Instance.bootAmount)
+        if (MyManager.Instance.TotalChips1 <= bootAmount)
         {
             UIManager.Instance.GameView.OnStandupClicked(-1);
         }

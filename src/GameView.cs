@@ -38,7 +38,7 @@ public class GameView : MonoBehaviour
 
 		SetText_MyChips ();
 
-		text_roomCode.text = PhotonNetwork.room.Name.ToString();
+		text_roomCode.text = PhotonNetwork.room.Name;
 		for (int i = 0; i < 8; i++)
 		{
 			GameManager.Instance.image_turnCountdowns[i].gameObject.SetActive(false);
@@ -210,9 +210,7 @@ public class GameView : MonoBehaviour
 
     public void SetText_MyChips()
     {
-        string temp = MyManager.Instance.TotalChips1.ToString();
-
-        text_myChips.text = temp;
+        text_myChips.text = MyManager.Instance.TotalChips1.ToString();
 
     }
 

@@ -62,16 +62,14 @@ public class MyManager : MonoBehaviour
         Debug.Log("my chips before fees = " + TotalChips1);
         if (GameManager.Instance.isPublicMatch)
         {
-            string newTotalChips1StringType = (TotalChips1).ToString();
-            DataManager.Instance.ud.blueChips = newTotalChips1StringType;
+            DataManager.Instance.ud.blueChips = TotalChips1.ToString();
             DataManager.Instance.BlueChips_UpdateinDB();
         }
         else if (GameManager.Instance.isPrivateMatch)
         {
             TotalChips1 -= (int)(Mathf.Abs(amountOfChipsChanged) / 10f);
             Debug.Log("my chips = " + TotalChips1);
-            string newTotalChips1StringType = (TotalChips1).ToString();
-            DataManager.Instance.ud.redChips = newTotalChips1StringType;
+            DataManager.Instance.ud.redChips = TotalChips1.ToString();
             DataManager.Instance.RedChips_UpdateinDB();
         }
 
@@ -87,14 +85,13 @@ public class MyManager : MonoBehaviour
         this.TotalChips1 += amountOfChipsReduced; //amountOfChipsReduced will have - significance
         if (GameManager.Instance.isPublicMatch)
         {
-            DataManager.Instance.ud.blueChips = (TotalChips1).ToString();
+            DataManager.Instance.ud.blueChips = TotalChips1.ToString();
             DataManager.Instance.BlueChips_UpdateinDB();
         }
         else if (GameManager.Instance.isPrivateMatch)
         {
             Debug.Log("my chips = " + TotalChips1);
-            string newTotalChips1StringType = (TotalChips1).ToString();
-            DataManager.Instance.ud.redChips = newTotalChips1StringType;
+            DataManager.Instance.ud.redChips = TotalChips1.ToString();
             DataManager.Instance.RedChips_UpdateinDB();
         }
         AddChips1ToCustomProperties();

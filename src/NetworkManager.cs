@@ -596,7 +596,7 @@ public class NetworkManager : Photon.PunBehaviour
                 }
                 else
                 {
-                    Instance.photonView.RPC("WaitAndStartNewRound", PhotonTargets.AllViaServer);
+                    photonView.RPC("WaitAndStartNewRound", PhotonTargets.AllViaServer);
                 }
             }
         }
@@ -659,7 +659,7 @@ public class NetworkManager : Photon.PunBehaviour
                 }
                 else
                 {
-                    Instance.photonView.RPC("WaitAndStartNewRound", PhotonTargets.AllViaServer);
+                    photonView.RPC("WaitAndStartNewRound", PhotonTargets.AllViaServer);
                 }
             }
         }
@@ -768,7 +768,7 @@ public class NetworkManager : Photon.PunBehaviour
             }
         }
 
-        Instance.photonView.RPC("FillBotSeat", PhotonTargets.AllBufferedViaServer, seat1Index, seat2Index, botnames[UnityEngine.Random.Range(0, botnames.Length)], botnames[UnityEngine.Random.Range(0, botnames.Length)]);
+        photonView.RPC("FillBotSeat", PhotonTargets.AllBufferedViaServer, seat1Index, seat2Index, botnames[UnityEngine.Random.Range(0, botnames.Length)], botnames[UnityEngine.Random.Range(0, botnames.Length)]);
     }
 
     [PunRPC]
@@ -781,9 +781,8 @@ public class NetworkManager : Photon.PunBehaviour
     [PunRPC]
     public void UpdateTotalChipsOfBot(int playerIndex, float value)
     {
-        float chips = value;
-        PlayersManager.Instance.allPlayers[playerIndex].SetBotMoney((int)chips);
-        PlayersManager.Instance.allPlayers[playerIndex].info.SetPlayerChipsText(chips);
+        PlayersManager.Instance.allPlayers[playerIndex].SetBotMoney((int)value);
+        PlayersManager.Instance.allPlayers[playerIndex].info.SetPlayerChipsText(value);
     }
 
     [PunRPC]
@@ -1025,7 +1024,7 @@ public class NetworkManager : Photon.PunBehaviour
             {
                 if (PhotonNetwork.isMasterClient)
                 {
-                    Instance.photonView.RPC("SetNumberOfPotsCreated", PhotonTargets.AllBuffered, GameManager.Instance.NumOfPotsCreated);
+                    photonView.RPC("SetNumberOfPotsCreated", PhotonTargets.AllBuffered, GameManager.Instance.NumOfPotsCreated);
                 }
             }
 

@@ -76,7 +76,7 @@ public class PlayersManager : MonoBehaviour
 	{
 		for (int i = 0; i < list_descendingOrderOfWeightInHand.Count; i++)
 		{
-			DisplayCardsOfPlayer((int)list_descendingOrderOfWeightInHand[i].turnIndex);
+			DisplayCardsOfPlayer(list_descendingOrderOfWeightInHand[i].turnIndex);
 		}
 	}
 
@@ -84,15 +84,15 @@ public class PlayersManager : MonoBehaviour
 	{
 		for (int i = 0; i < list_playersInvolvedInSideShow.Count; i++)
 		{
-			DisplayCardsOfPlayer((int)list_playersInvolvedInSideShow[i].turnIndex);
+			DisplayCardsOfPlayer(list_playersInvolvedInSideShow[i].turnIndex);
 		}
 	}
 
 	public void DeactivateAllDisplaySprites()
 	{
-		for (int i = 0; i < Instance.allPlayers.Length; i++)
+		for (int i = 0; i < allPlayers.Length; i++)
 		{
-			Instance.allPlayers[i].gameObject_displayCards.SetActive(false);
+			allPlayers[i].gameObject_displayCards.SetActive(false);
 		}
 	}
 
@@ -216,7 +216,7 @@ public class PlayersManager : MonoBehaviour
         Debug.Log("Activate my plaayer : " + MyManager.Instance.turnIndex);
         for (int i = 0; i < SeatsManager.Instance.AllSeats.Length; i++)
         {
-            if (SeatsManager.Instance.IsSeatTaken(i) && !PlayersManager.Instance.allPlayers[i].isBot)
+            if (SeatsManager.Instance.IsSeatTaken(i) && !allPlayers[i].isBot)
             {
                 if (MyManager.Instance.turnIndex == i)
                 {
@@ -305,9 +305,9 @@ public class PlayersManager : MonoBehaviour
             allPlayers[playerIndex].weightInHand = CalculateHandWeight(card0_weight, card1_weight, card2_weight, 2744);
         else
         {
-            card0_weight = Instance.allPlayers[playerIndex].cardsInHand[0].card_weight;
-            card1_weight = Instance.allPlayers[playerIndex].cardsInHand[1].card_weight;
-            card2_weight = Instance.allPlayers[playerIndex].cardsInHand[2].card_weight;
+            card0_weight = allPlayers[playerIndex].cardsInHand[0].card_weight;
+            card1_weight = allPlayers[playerIndex].cardsInHand[1].card_weight;
+            card2_weight = allPlayers[playerIndex].cardsInHand[2].card_weight;
             allPlayers[playerIndex].weightInHand = CalculateHandWeight(card0_weight, card1_weight, card2_weight, 196);
         }
     }
