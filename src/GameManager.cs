@@ -145,7 +145,7 @@ public class GameManager : MonoBehaviour
     {
         Debug.Log("Set next turn index");
         currentTurnIndex = (currentTurnIndex + 1) % 8;
-        if ((PlayersManager.Instance.allPlayers[currentTurnIndex].isPacked || PlayersManager.Instance.allPlayers[currentTurnIndex].isAllIn))
+        if (PlayersManager.Instance.allPlayers[currentTurnIndex].isPacked || PlayersManager.Instance.allPlayers[currentTurnIndex].isAllIn)
         {
             SetNextTurnIndex();
         }
@@ -409,7 +409,7 @@ public class GameManager : MonoBehaviour
         {
             for (int i = 0; i < PlayersManager.Instance.allPlayers.Length; i++)
             {
-                if ((!PlayersManager.Instance.allPlayers[i].isPacked) && (PlayersManager.Instance.allPlayers[i].isBlind))
+                if (!PlayersManager.Instance.allPlayers[i].isPacked && PlayersManager.Instance.allPlayers[i].isBlind)
                 {
                     hasAllPlayersSeen = false;
                     break;

@@ -182,7 +182,7 @@ public class GameView : MonoBehaviour
         for (int i = 0; i < PlayersManager.Instance.allPlayers.Length; i++)
         {
 
-            NetworkManager.Instance.TestEmptySeat(i);
+            NetworkManager.Instance.EmptySeatLocally(i);
 
         }
 

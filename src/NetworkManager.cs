@@ -737,7 +737,7 @@ public class NetworkManager : Photon.PunBehaviour
         PlayersManager.Instance.allPlayers[emptiedSeatIndex].gameObject.SetActive(false);
     }
 
-    public void TestEmptySeat(int emptiedSeatIndex)
+    public void EmptySeatLocally(int emptiedSeatIndex)
     {
         if (emptiedSeatIndex >= 0)
         {
